@@ -74,6 +74,11 @@ public sealed class Bumper : MonoBehaviour
         truck.SetBodyColor(UnityEngine.Random.ColorHSV(0f, 1f, 1f, 1f, 0.5f, 1f));
     }
 
+    private void FixedUpdate()
+    {
+        if (transform.position.y < -10f) { Kill(); }
+    }
+
     public void Stop()
     {
         vehicle.speed = 0f;

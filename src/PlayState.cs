@@ -8,6 +8,7 @@ public class PlayState : State
     public TextMeshProUGUI killText;
     public TransitionGroup joystickGroup;
     public RankingStatus rankingStatus;
+    public Button dashButton;
     
     private GameScene gameScene;
     private BumperManager bumperManager;
@@ -26,6 +27,7 @@ public class PlayState : State
         groundManager = ServiceLocator.GetService<GroundManager>();
         mainCamera = ServiceLocator.GetService<MainCamera>();
         adManager = ServiceLocator.GetService<AdManager>();
+        dashButton.onClick.AddListener(OnDashClick);
     }
 
     public override void OnEnter()
