@@ -76,7 +76,7 @@ public sealed class Bumper : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (transform.position.y < -10f) { Kill(); }
+        if (transform.position.y < -5f) { Kill(); }
     }
 
     public void Stop()
