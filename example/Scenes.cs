@@ -248,7 +248,7 @@ public static class Scenes
     private static T AddState<T>(Transform stateManager, Transform canvas, string uiName) where T : State
     {
         var state = Child(typeof(T).Name, stateManager).AddComponent<T>();
-        state.ui = Group(uiName, canvas).gameObject;
+        state.ui = Group(uiName, canvas, true).gameObject;
         return state;
     }
 
