@@ -71,7 +71,6 @@ namespace UnityEngine.Events
         UnityAction calls;
 
         public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
         public void Invoke() => calls?.Invoke();
     }
 
@@ -80,7 +79,6 @@ namespace UnityEngine.Events
         UnityAction<T0> calls;
 
         public void AddListener(UnityAction<T0> call) => calls += call;
-        public void RemoveListener(UnityAction<T0> call) => calls -= call;
         public void Invoke(T0 arg0) => calls?.Invoke(arg0);
     }
 }

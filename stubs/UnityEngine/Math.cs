@@ -15,13 +15,10 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -55,19 +52,14 @@ namespace UnityEngine
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 ClampMagnitude(Vector3 v, float max) => v.magnitude > max ? v.normalized * max : v;
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
-        {
-            var result = new Vector3(
+            => new Vector3(
                 Mathf.SmoothDamp(current.x, target.x, ref velocity.x, smoothTime),
                 Mathf.SmoothDamp(current.y, target.y, ref velocity.y, smoothTime),
                 Mathf.SmoothDamp(current.z, target.z, ref velocity.z, smoothTime));
-            return result;
-        }
 
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
@@ -172,7 +164,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color cyan => new Color(0, 1, 1);
 
         public static Color HSVToRGB(float h, float s, float v)
@@ -184,15 +175,12 @@ namespace UnityEngine
             };
             return new Color(channel(5), channel(3), channel(1));
         }
-
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+        public const float Deg2Rad = (float)Math.PI / 180f;
+        public const float Rad2Deg = 180f / (float)Math.PI;
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
@@ -209,15 +197,9 @@ namespace UnityEngine
         public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-        public static float DeltaAngle(float current, float target)
-        {
-            var delta = ((target - current) % 360 + 540) % 360 - 180;
-            return delta;
-        }
-
         public static float MoveTowardsAngle(float current, float target, float maxDelta)
         {
-            var delta = DeltaAngle(current, target);
+            var delta = ((target - current) % 360 + 540) % 360 - 180;
             return current + Clamp(delta, -maxDelta, maxDelta);
         }
 

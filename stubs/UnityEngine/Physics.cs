@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool useGravity = true;
         public float drag;
 
         public void AddForce(Vector3 force, ForceMode mode)
@@ -25,20 +24,18 @@ namespace UnityEngine
 
     public sealed class SphereCollider : Component
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
-        internal Vector3 Center => transform.TransformPoint(center);
+        internal Vector3 Center => transform.position;
         internal float Radius => radius * Mathf.Max(Mathf.Abs(transform.lossyScale.x), Mathf.Max(Mathf.Abs(transform.lossyScale.y), Mathf.Abs(transform.lossyScale.z)));
     }
 
     public sealed class BoxCollider : Component
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal Vector3 Min => transform.position + Vector3.Scale(center, transform.lossyScale) - Half;
-        internal Vector3 Max => transform.position + Vector3.Scale(center, transform.lossyScale) + Half;
+        internal Vector3 Min => transform.position - Half;
+        internal Vector3 Max => transform.position + Half;
         Vector3 Half => Vector3.Scale(size, transform.lossyScale) / 2;
     }
 
@@ -71,8 +68,7 @@ namespace UnityEngine
             var bodies = Object.FindObjectsOfType<Rigidbody>();
             foreach (var body in bodies)
             {
-                if (body.useGravity)
-                    body.velocity.y -= gravity * dt;
+                body.velocity.y -= gravity * dt;
                 body.velocity *= Mathf.Clamp01(1 - body.drag * dt);
                 body.transform.position += body.velocity * dt;
             }
