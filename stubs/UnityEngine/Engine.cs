@@ -57,23 +57,22 @@ namespace UnityEngine
 
         internal static void ActivityChanged(GameObject go, bool was)
         {
-            var now = go.activeInHierarchy;
-            if (now != was)
-                Walk(go, now);
+            if (go.activeInHierarchy != was)
+                Walk(go, !was);
         }
 
-        // Wakes and enables a newly active subtree, or stops the coroutines of one that went inactive.
+        // Wakes and enables a newly active subtree, or stops the coroutines of one that went inactive;
+        // children that are inactive themselves are left as they were.
         static void Walk(GameObject go, bool active)
         {
-            if (!go.active)
-                return;
             foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
                 if (!active)
                     b.StopAllCoroutines();
                 else if (go.activeInHierarchy && !b.destroyed)
                     b.Activate();
             foreach (var child in go.transform.children.ToArray())
-                Walk(child.gameObject, active);
+                if (child.gameObject.active)
+                    Walk(child.gameObject, active);
         }
 
         internal static void DestroyNow(Object obj)
