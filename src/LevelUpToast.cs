@@ -1,4 +1,4 @@
-using System.Collections;
+using ActionEngine;
 using TMPro;
 using UnityEngine;
 
@@ -9,7 +9,12 @@ public sealed class LevelUpToast : MonoBehaviour
     public TextMeshProUGUI levelText;
     public float showTime = 1.5f;
 
-    private Coroutine hideCoroutine;
+    private ActionInstance hideActionInstance = new ActionInstance();
+
+    private void OnDestroy()
+    {
+        hideActionInstance.Kill();
+    }
 
     public void Show(string victimName, int exp)
     {
@@ -17,15 +22,8 @@ public sealed class LevelUpToast : MonoBehaviour
         levelText.SetText("+" + exp);
         group.Show();
 
-        // A new kill restarts the timer.
-        if (hideCoroutine != null)
-            StopCoroutine(hideCoroutine);
-        hideCoroutine = StartCoroutine(HideLater());
-    }
-
-    private IEnumerator HideLater()
-    {
-        yield return new WaitForSeconds(showTime);
-        group.Hide();
+        // A new kill restarts the timer. It runs on when the play screen hides meanwhile, so no
+        // toast is left showing for the next game.
+        AE.Play(AE.Sequence(AE.Delay(showTime), AE.Script(group.Hide)), hideActionInstance);
     }
 }
