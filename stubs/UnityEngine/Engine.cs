@@ -75,49 +75,36 @@ namespace UnityEngine
                     Walk(child.gameObject, active);
         }
 
+        // The game destroys whole objects only: each behaviour that woke hears OnDestroy, then the children go.
         internal static void DestroyNow(Object obj)
         {
-            if (obj == null)
-                return;
-            if (obj is Component c && !(c is Transform))
-            {
-                End(c);
-                c.go.components.Remove(c);
-                return;
-            }
-            var go = obj as GameObject ?? (obj as Component)?.gameObject;
+            var go = obj as GameObject;
             if (go == null)
-            {
-                obj.destroyed = true;
                 return;
-            }
             foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
                 if (b.awoken)
                     b.Call("OnDestroy");
             foreach (var child in go.transform.children.ToArray())
                 DestroyNow(child.gameObject);
-            foreach (var comp in go.components)
-                End(comp);
+            foreach (var c in go.components)
+            {
+                if (c is MonoBehaviour b)
+                {
+                    b.StopAllCoroutines();
+                    behaviours.Remove(b);
+                }
+                c.destroyed = true;
+            }
             go.destroyed = true;
             go.transform.parentTr?.children.Remove(go.transform);
             objects.Remove(go);
-        }
-
-        static void End(Component c)
-        {
-            if (c is MonoBehaviour b)
-            {
-                b.StopAllCoroutines();
-                behaviours.Remove(b);
-            }
-            c.destroyed = true;
         }
 
         // Copies a hierarchy with its components' public and [SerializeField] fields; references into
         // the original hierarchy point to their counterparts in the copy.
         internal static Object Clone(Object original, Vector3? position, Quaternion rotation)
         {
-            var source = original as GameObject ?? ((Component)original).gameObject;
+            var source = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             var copy = CopyTree(source, null, map);
             foreach (var pair in map.Where(p => p.Key is Component).ToArray())
