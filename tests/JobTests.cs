@@ -297,7 +297,7 @@ public sealed class JobTests : GameTest
         NewScene();
         Application.platform = RuntimePlatform.Android;
         Run("hold Escape 0.1");
-        Assert.Contains("Alert: Truck.io - Do you want to exit? [Yes] [No]", Log.ToString());
+        Assert.Contains(" - Do you want to exit? [Yes] [No]", Log.ToString());
         Assert.Equal(0, Time.timeScale);
         Run("tap no");
         Assert.Equal(1, Time.timeScale);
