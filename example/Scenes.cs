@@ -50,7 +50,7 @@ public static class Scenes
         lift.AddComponent<UpAndDown>();
         groundManager.mapSets = new[]
         {
-            Maps("default", new[] { square, cross, wide }, new[] { tree, rock }),
+            Maps("default", new[] { square, cross, wide }, new[] { tree, buoy }),
             Maps("iceland", new[] { floe, lift }, new[] { rock, buoy }),
         };
 
