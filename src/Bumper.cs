@@ -74,7 +74,7 @@ public sealed class Bumper : MonoBehaviour
         truck.SetBodyColor(UnityEngine.Random.ColorHSV(0f, 1f, 1f, 1f, 0.5f, 1f));
     }
 
-    private void FixedUpdate()
+    private void LateUpdate()
     {
         if (transform.position.y < -5f) { Kill(); }
     }

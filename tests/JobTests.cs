@@ -233,6 +233,14 @@ public sealed class JobTests : GameTest
         EngineHost.Run(0.04f);
         Assert.Contains("ResultRank: 5", Screen());
         Assert.Equal((50, 1, 1), (User.RankPoint, User.WinCount, User.StageIndex));
+
+        Play();
+        foreach (var bot in Bots.Skip(1))
+            bot.Kill();
+        Player.transform.position = new Vector3(0, -6, 0);
+        EngineHost.Run(0.04f);
+        Assert.Contains("ResultRank: 2", Screen());
+        Assert.Equal((50, 1, 1), (User.RankPoint, User.WinCount, User.StageIndex));
     }
 
     [Fact]

@@ -39,6 +39,7 @@ namespace UnityEngine
             foreach (var c in coroutines.ToArray())
                 if (!c.done && c.Ready)
                     c.Advance();
+            Each("LateUpdate");
             foreach (var d in destroys.ToArray())
                 if (d.due <= time)
                 {
