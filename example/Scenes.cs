@@ -131,6 +131,8 @@ public static class Scenes
     {
         root.gameObject.SetActive(true);
         EngineHost.LoadScene(sceneName);
+        // As the engine does on a load: the first frame runs, so each Start has run before any input.
+        EngineHost.Frame();
         return root.gameObject;
     }
 

@@ -40,7 +40,6 @@ public abstract class GameTest : IDisposable
             Scenes.BuildLab();
         else
             Scenes.BuildGame(debug);
-        EngineHost.Frame();
     }
 
     protected void Run(params string[] commands)

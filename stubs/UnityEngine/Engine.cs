@@ -238,7 +238,7 @@ namespace UnityEngine
         {
             get
             {
-                dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "bumper-arena");
+                dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "bumper-arena");
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
