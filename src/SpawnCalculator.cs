@@ -13,6 +13,7 @@ public static class SpawnCalculator
         var results = new List<Vector3>();
 
         while (results.Count < 15 && radius >= 0f) {
+            results.Clear();
             for (int row=0; row < 20; row++) {
                 for (int col=0; col < 20; col++) {
                     if (row == 0 || col == 0) {

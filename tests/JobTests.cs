@@ -28,6 +28,11 @@ public sealed class JobTests : GameTest
         Run("wait 1");
         Assert.Equal(position, Player.transform.position);
         Assert.Equal(Player.transform, Find<MainCamera>().target);
+
+        // A ground too small for 15 cells at the widest radius: each cell is a spawn once.
+        groundManager.GetComponentInChildren<BoxCollider>().size = new Vector3(14f, 2f, 14f);
+        var spawns = SpawnCalculator.FindSpawnablePositions();
+        Assert.Equal(spawns.Distinct().Count(), spawns.Count);
     }
 
     [Fact]
