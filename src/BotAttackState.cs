@@ -37,7 +37,7 @@ public sealed class BotAttackState : BotState
 
     public override void OnExit()
     {
-        if (targetBumper != null) {
+        if ((object)targetBumper != null) {
             seek.target = null;
             wander.maxVelocity = lastWanderVelocity;
         }

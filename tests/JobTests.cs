@@ -129,6 +129,21 @@ public sealed class JobTests : GameTest
             fled = bot.GetComponent<Bot>().currentState is BotFleeState;
         }
         Assert.True(fled);
+
+        // A bot whose target dies under attack gets its wander speed back.
+        Play();
+        Player.Stop();
+        Bot attacker = null;
+        for (var frame = 0; frame < 700 && attacker == null; frame++)
+        {
+            EngineHost.Frame();
+            attacker = Bots.Select(b => b.GetComponent<Bot>()).FirstOrDefault(b => b.currentState is BotAttackState
+                && b.GetComponent<SteeringSeek>().target != Player.transform);
+        }
+        attacker.GetComponent<SteeringSeek>().target.GetComponent<Bumper>().Kill();
+        for (var frame = 0; frame < 700 && attacker.currentState is BotAttackState; frame++)
+            EngineHost.Frame();
+        Assert.Equal(8f, attacker.GetComponent<SteeringWander>().maxVelocity);
     }
 
     private float Hit(float otherDirection, Vector3 offset)
