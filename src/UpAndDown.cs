@@ -9,6 +9,7 @@ public class UpAndDown : MonoBehaviour, GroundMove
     public float topDelay = 3;
 
     private ActionInstance actionInstance = new ActionInstance();
+    private float? groundLevel;
     
     private void OnDestroy()
     {
@@ -19,7 +20,7 @@ public class UpAndDown : MonoBehaviour, GroundMove
     {
         actionInstance.Kill();
         
-        var groundY = transform.localPosition.y;
+        var groundY = groundLevel ??= transform.localPosition.y;
         
         AE.Play(
             AE.Sequence(

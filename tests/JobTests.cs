@@ -221,6 +221,12 @@ public sealed class JobTests : GameTest
         EngineHost.Run(2.5f);
         Assert.True(lift.transform.position.y > y + 1);
         Assert.DoesNotContain("ToastName", Screen());
+
+        // Stopped while raised, as on a win, and started again: it rises no higher than before.
+        Find<GroundManager>().OnEndMove();
+        Find<GroundManager>().OnStartMove();
+        EngineHost.Run(3.5f);
+        Assert.True(lift.transform.position.y < y + lift.distance + 0.1f);
     }
 
     private void WriteSaveForIceland()
