@@ -8,7 +8,7 @@ public sealed class UIBillboard : MonoBehaviour
     private void Awake()
     {
         // 여러 카메라가 렌더링될 때 UI가 꼬일 수 있으니 주의할 것.
-        targetCamera = Camera.allCameras[0];
+        targetCamera = Camera.allCameras.Length > 0 ? Camera.allCameras[0] : null;
         if (targetCamera)
             cameraTr = targetCamera.transform;
     }
