@@ -255,21 +255,21 @@ public sealed class Bumper : MonoBehaviour
             return;
         }
 
-        var veichle = enemyBumper.vehicle;
-        var otherPos = veichle.transform.position - veichle.Forward * 1f;
+        var enemyVehicle = enemyBumper.vehicle;
+        var otherPos = enemyVehicle.transform.position - enemyVehicle.Forward * 1f;
 
         ContactPoint contact = collision.contacts[0];
-        var delta1 = contact.point - base.transform.position;
+        var delta1 = contact.point - transform.position;
         delta1.y = 0;
         delta1 = delta1.normalized;
 
-        var delta2 = otherPos - base.transform.position;
+        var delta2 = otherPos - transform.position;
         delta2.y = 0;
         delta2 = delta2.normalized;
 
         // pushed the enemy bumper's button
         float collisionDot = Vector3.Dot(delta1, vehicle.Forward);
-        float buttonDot = Vector3.Dot(delta2, veichle.Forward);
+        float buttonDot = Vector3.Dot(delta2, enemyVehicle.Forward);
 
         bool isAttack = collisionDot > 0.5f;
         bool isPushButton = collisionDot >= 0.35f && buttonDot >= 0.5f;
