@@ -129,10 +129,9 @@ public class UserStateManager : MonoBehaviour
 
         if (!OwnedMapSets.Contains("iceland"))
         {
-            int ordinal = (int)dataManager.GetRanking(RankPoint).clazz;
             // Relies on the declaration order of RankingClass: Silver and every class after it
             // unlock "iceland".
-            if (ordinal >= (int)RankingClass.Silver)
+            if (dataManager.GetRanking(RankPoint).clazz >= RankingClass.Silver)
             {
                 OwnedMapSets.Add("iceland");
                 cachedUnlockedMapSets.Add("iceland");
