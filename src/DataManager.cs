@@ -43,7 +43,7 @@ public sealed class DataManager : MonoBehaviour
         rankingSteps.Clear();
 
         int minPoint = 0;
-        for (int i=0; i < 5; i++) {
+        for (int i=0; i < (int)RankingClass.Count; i++) {
             var rankingClass = (RankingClass)i;
             for (int level=5; level >= 1; level--) {
                  var data = new RankingStepData(minPoint, rankingClass, level);
