@@ -58,10 +58,10 @@ public class GameScene : MonoBehaviour
 		}
 	}
 
-	private void OnAlertPressed(DialogInterface w)
+	private void OnAlertPressed(DialogInterface button)
 	{
 		Time.timeScale = 1;
-		if (w == DialogInterface.Positive)
+		if (button == DialogInterface.Positive)
 			Application.Quit();
 	}
 
