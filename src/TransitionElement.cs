@@ -97,8 +97,8 @@ public sealed class TransitionElement : MonoBehaviour
         float height = rt.sizeDelta.y * scale.y;
         Gizmos.color = color;
 
-        Vector3 scrPos = rt.localPosition;
-        Vector3 dstPos = scrPos + new Vector3(delta.x, delta.y);
+        Vector3 srcPos = rt.localPosition;
+        Vector3 dstPos = srcPos + new Vector3(delta.x, delta.y);
         // DrawWireCube is centred, so this shifts from the pivot to the rect centre. Pivot (0, 1)
         // with size 200x100 gives x +100 and y -50.
         dstPos.x += (0.5f - rt.pivot.x) * rt.sizeDelta.x;
