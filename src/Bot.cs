@@ -64,8 +64,7 @@ public sealed class Bot : MonoBehaviour, IBotController
 
     private T GetStateInstance<T>() where T : BotState
     {
-        T state = (T)childStates[typeof(T).Name];
-        return state;
+        return (T)childStates[typeof(T).Name];
     }
 
 }
